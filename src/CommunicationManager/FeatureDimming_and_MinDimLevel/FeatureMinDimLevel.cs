@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using CommLayer;
 using CommLayerInterface;
+using FeatureMinDimLevel;
 using NetworkLayout;
 using Utility;
 
@@ -47,7 +48,7 @@ class LightLevelController : MinDimLevelScript {
 	/// </summary>
 	/// <param name="enabled">Enable the minimum dimming functionality.</param>
 	/// <param name="node">Node containing the network address of the device.</param>
-	protected override void EnabledHandler(bool enabled, NetworkNode node) {
+	protected override void WriteEnabledNode(bool enabled, NetworkNode node) {
 		byte[] data = null;
 
 		// Set the minimum power level for the system.
@@ -65,7 +66,7 @@ class LightLevelController : MinDimLevelScript {
 	/// </summary>
 	/// <param name="value">Light level of the device.</param>
 	/// <param name="node">Node containing the network address of the device.</param>
-	protected override void WriteLevelCommand(int value, NetworkNode node) {
+	protected override void WriteMinDimLevelNode(int value, NetworkNode node) {
 		// Cast to a byte.
 		byte[] data = new byte[StaticDataTables.GetInt(2)];
 		data[StaticDataTables.GetInt(1)] = (byte)(value * StaticDataTables.GetInt(2));
@@ -77,7 +78,7 @@ class LightLevelController : MinDimLevelScript {
 	/// Receive the minimum dimming function state.
 	/// </summary>
 	/// <param name="message">Communication message received.</param>
-	protected override void HandleBitStatusReply(CommunicationMessage message) {
+	protected override void OnMessageReceived(CommunicationMessage message) {
 		bool enabled = ((message.Data[StaticDataTables.GetInt(1)] & StaticDataTables.GetInt(3)) >> StaticDataTables.GetInt(2) == StaticDataTables.GetInt(0));
 		AddEnabledRow(enabled);
 	}
@@ -95,7 +96,7 @@ class LightLevelController : MinDimLevelScript {
 	/// </summary>
 	/// <param name="message">Communication message received.</param>
 	/// <param name="node">Node containing the network address of the device.</param>
-	protected override void TestConnectionStatus(CommunicationMessage message, NetworkNode node) {
+	protected override void OnNodeMessageReceived(CommunicationMessage message, NetworkNode node) {
 		int level = message.Data[StaticDataTables.GetInt(1)];
 
 		// Convert from arc power to light level for the system.
@@ -109,7 +110,7 @@ class LightLevelController : MinDimLevelScript {
 	/// </summary>
 	/// <param name="node">Node containing the network address of the device.</param>
 	protected override void ProcessPhysicalNode(NetworkNode node) {
-		ReadMemoryBank((ushort)StaticDataTables.GetInt(11), (byte)StaticDataTables.GetInt(12), (byte)StaticDataTables.GetInt(0), (m) => TestConnectionStatus(m, node), node);
+		ReadMemoryBank((ushort)StaticDataTables.GetInt(11), (byte)StaticDataTables.GetInt(12), (byte)StaticDataTables.GetInt(0), (m) => OnNodeMessageReceived(m, node), node);
 	}
 }
 
@@ -138,7 +139,7 @@ class LockedMemoryBankController : LightLevelController {
 	/// </summary>
 	/// <param name="enabled">Enable the minimum dimming functionality.</param>
 	/// <param name="node">Node containing the network address of the device.</param>
-	protected override void EnabledHandler(bool enabled, NetworkNode node) {
+	protected override void WriteEnabledNode(bool enabled, NetworkNode node) {
 		UnlockMemoryBank((ushort)StaticDataTables.GetInt(5), node);
 
 		// Set the minimum dimming function.
@@ -154,7 +155,7 @@ class LockedMemoryBankController : LightLevelController {
 	/// Receive the minimum dimming function state.
 	/// </summary>
 	/// <param name="message">Communication message received.</param>
-	protected override void HandleBitStatusReply(CommunicationMessage message) {
+	protected override void OnMessageReceived(CommunicationMessage message) {
 		AddEnabledRow(message.Data[StaticDataTables.GetInt(1)] == StaticDataTables.GetInt(0));
 	}
 
@@ -163,7 +164,7 @@ class LockedMemoryBankController : LightLevelController {
 	/// </summary>
 	/// <param name="value">Light level of the device.</param>
 	/// <param name="node">Node containing the network address of the device.</param>
-	protected override void WriteLevelCommand(int value, NetworkNode node) {
+	protected override void WriteMinDimLevelNode(int value, NetworkNode node) {
 		UnlockMemoryBank((ushort)StaticDataTables.GetInt(5), node);
 
 		// Cast to a byte.
@@ -180,7 +181,7 @@ class LockedMemoryBankController : LightLevelController {
 	/// </summary>
 	/// <param name="node">Node containing the network address of the device.</param>
 	protected override void ProcessPhysicalNode(NetworkNode node) {
-		ReadMemoryBank((ushort)StaticDataTables.GetInt(14), (byte)StaticDataTables.GetInt(3), (byte)StaticDataTables.GetInt(0), (m) => TestConnectionStatus(m, node), node);
+		ReadMemoryBank((ushort)StaticDataTables.GetInt(14), (byte)StaticDataTables.GetInt(3), (byte)StaticDataTables.GetInt(0), (m) => OnNodeMessageReceived(m, node), node);
 	}
 
 	/// <summary>
@@ -188,7 +189,7 @@ class LockedMemoryBankController : LightLevelController {
 	/// </summary>
 	/// <param name="message">Communication message received.</param>
 	/// <param name="node">Node containing the network address of the device.</param>
-	protected override void TestConnectionStatus(CommunicationMessage message, NetworkNode node) {
+	protected override void OnNodeMessageReceived(CommunicationMessage message, NetworkNode node) {
 		int level = message.Data[StaticDataTables.GetInt(1)];
 
 		// Convert from arc power to light level for the system.

@@ -91,7 +91,7 @@ namespace FeatureMinDimLevel
 
     internal class MinDimLevelDataHandler : FeatureDataHandlerBase, IFileDataHandler
     {
-        public MinDimLevelDataHandler(MinDimLevelViewModel model) : base(model, Utility.FeatureSet.MinDimLevel)
+        public MinDimLevelDataHandler(MinDimLevelViewModel model) : base(model, Utility.FeatureSet.MinDimLevel.FeatureId)
         {
 
         }
@@ -186,7 +186,7 @@ namespace FeatureMinDimLevel
         public override void ReadEnabled()
         {
             LightLevelController minDimLevelScript = (LightLevelController)Script;
-            ExecuteReadWriteFunction(() => { minDimLevelScript.ReadFeatureEnabledData(ReadNode); },
+            ExecuteReadWriteFunction(() => { minDimLevelScript.ResetEnabledNodes(ReadNode); },
                                      Utility.FeatureSet.MinDimLevel.Enabled);
         }
 
@@ -196,18 +196,18 @@ namespace FeatureMinDimLevel
 
             if (!Data.HadDeviceParameter)
             {
-                ExecuteReadWriteFunction(() => { minDimLevelScript.ReadPhysicalMinDimLevel(ReadNode); },
+                ExecuteReadWriteFunction(() => { minDimLevelScript.ResetPhysicalNodes(ReadNode); },
                                          Utility.FeatureSet.MinDimLevel.PhysicalMinDimLevel);
             }
 
-            ExecuteReadWriteFunction(() => { minDimLevelScript.ReadMinDimLevel(ReadNode); },
+            ExecuteReadWriteFunction(() => { minDimLevelScript.ResetValueNodes(ReadNode); },
                                      Utility.FeatureSet.MinDimLevel.Value);
         }
 
         public override void WriteEnabled()
         {
             LightLevelController minDimLevelScript = (LightLevelController)Script;
-            ExecuteReadWriteFunction(() => { minDimLevelScript.WriteFeatureEnabledData(Model.FeatureEnabled, WriteNode); },
+            ExecuteReadWriteFunction(() => { minDimLevelScript.SetEnabledNode(Model.FeatureEnabled, WriteNode); },
                                      Utility.FeatureSet.MinDimLevel.Enabled);
         }
 
@@ -215,7 +215,7 @@ namespace FeatureMinDimLevel
         {
             LightLevelController minDimLevelScript = (LightLevelController)Script;
             ExecuteReadWriteFunction(
-                () => { minDimLevelScript.WriteMinDimLevel(Data.MinDimLevelValue.Value, WriteNode); },
+                () => { minDimLevelScript.SetMinDimLevelNode(Data.MinDimLevelValue.Value, WriteNode); },
                 Utility.FeatureSet.MinDimLevel.Value);
         }
 
