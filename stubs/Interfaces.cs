@@ -35,9 +35,6 @@ namespace FeatureGenerics.Interfaces
     /// </summary>
     public interface IFileDataHandler
     {
-        /// <summary>Tells whether the model may be saved.</summary>
-        bool IsDataValidForSaving();
-
         /// <summary>The model's data to save.</summary>
         FeatureData GetFeatureData(bool allowSaving);
 

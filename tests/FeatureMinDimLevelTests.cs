@@ -50,10 +50,10 @@ namespace FeatureMinDimLevelTests
         [Fact]
         public void Job3_TakesTheDevicesOwnMinimum()
         {
-            Assert.Equal(5, new Host(LevelScript, 5).Model.MinDimLevelValue.Min);
-            Assert.True(new Host(LevelScript, 5).Model.HadDeviceParameter);
-            Assert.Equal(0, new Host(LevelScript).Model.MinDimLevelValue.Min);
-            Assert.False(new Host(LevelScript).Model.HadDeviceParameter);
+            MinDimLevelViewModel withMinimum = new Host(LevelScript, 5).Model;
+            MinDimLevelViewModel withoutMinimum = new Host(LevelScript).Model;
+            Assert.Equal((5, true), (withMinimum.MinDimLevelValue.Min, withMinimum.HadDeviceParameter));
+            Assert.Equal((0, false), (withoutMinimum.MinDimLevelValue.Min, withoutMinimum.HadDeviceParameter));
         }
 
         [Fact]
