@@ -3,9 +3,10 @@ using System.Collections.Generic;
 
 using CommLayer;
 using CommLayerInterface;
-using FeatureMinDimLevel;
 using NetworkLayout;
 using Utility;
+
+namespace FeatureMinDimLevel;
 
 /// <summary>
 /// A feature which allows communication with devices that support the minimum dimming level.
