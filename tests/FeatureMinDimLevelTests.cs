@@ -28,8 +28,8 @@ namespace FeatureMinDimLevelTests
             Assert.Equal("MinDimLevel", plugin.FeatureId);
             FeatureScript levelScript = plugin.GetScript(LevelScript, new DaliDevice());
             FeatureScript lockedScript = plugin.GetScript(LockedScript, new DaliDevice());
-            Assert.Equal("LightLevelController", levelScript.GetType().Name);
-            Assert.Equal("LockedMemoryBankController", lockedScript.GetType().Name);
+            Assert.Equal("StandardMinDimLevelScript", levelScript.GetType().Name);
+            Assert.Equal("LockedBankMinDimLevelScript", lockedScript.GetType().Name);
             Assert.Equal(new List<ushort> { 2 }, levelScript.UsedMemoryBanks());
             Assert.Equal(new List<ushort> { 2 }, lockedScript.UsedMemoryBanks());
             Assert.Null(plugin.GetScript("OtherScript", new DaliDevice()));

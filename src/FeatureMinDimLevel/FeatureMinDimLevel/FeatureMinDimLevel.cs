@@ -37,11 +37,11 @@ namespace FeatureMinDimLevel
         {
             if (scriptId == Utility.FeatureSet.MinDimLevel.ScriptAlias.MinDimLevelScript)
             {
-                return new LightLevelController(commManager);
+                return new StandardMinDimLevelScript(commManager);
             }
             else if (scriptId == "MinDimLevelPropertiesScript")
             {
-                return new LockedMemoryBankController(commManager);
+                return new LockedBankMinDimLevelScript(commManager);
             }
 
             return null;
@@ -185,35 +185,35 @@ namespace FeatureMinDimLevel
 
         public override void ReadEnabled()
         {
-            LightLevelController minDimLevelScript = (LightLevelController)Script;
-            ExecuteReadWriteFunction(() => { minDimLevelScript.ResetEnabledNodes(ReadNode); },
+            StandardMinDimLevelScript minDimLevelScript = (StandardMinDimLevelScript)Script;
+            ExecuteReadWriteFunction(() => { minDimLevelScript.ReadEnabledNode(ReadNode); },
                                      Utility.FeatureSet.MinDimLevel.Enabled);
         }
 
         public override void ReadConfiguration()
         {
-            LightLevelController minDimLevelScript = (LightLevelController)Script;
+            StandardMinDimLevelScript minDimLevelScript = (StandardMinDimLevelScript)Script;
 
             if (!Data.HadDeviceParameter)
             {
-                ExecuteReadWriteFunction(() => { minDimLevelScript.ResetPhysicalNodes(ReadNode); },
+                ExecuteReadWriteFunction(() => { minDimLevelScript.ReadPhysicalNode(ReadNode); },
                                          Utility.FeatureSet.MinDimLevel.PhysicalMinDimLevel);
             }
 
-            ExecuteReadWriteFunction(() => { minDimLevelScript.ResetValueNodes(ReadNode); },
+            ExecuteReadWriteFunction(() => { minDimLevelScript.ReadValueNode(ReadNode); },
                                      Utility.FeatureSet.MinDimLevel.Value);
         }
 
         public override void WriteEnabled()
         {
-            LightLevelController minDimLevelScript = (LightLevelController)Script;
+            StandardMinDimLevelScript minDimLevelScript = (StandardMinDimLevelScript)Script;
             ExecuteReadWriteFunction(() => { minDimLevelScript.SetEnabledNode(Model.FeatureEnabled, WriteNode); },
                                      Utility.FeatureSet.MinDimLevel.Enabled);
         }
 
         public override void WriteConfiguration()
         {
-            LightLevelController minDimLevelScript = (LightLevelController)Script;
+            StandardMinDimLevelScript minDimLevelScript = (StandardMinDimLevelScript)Script;
             ExecuteReadWriteFunction(
                 () => { minDimLevelScript.SetMinDimLevelNode(Data.MinDimLevelValue.Value, WriteNode); },
                 Utility.FeatureSet.MinDimLevel.Value);

@@ -11,13 +11,13 @@ namespace FeatureMinDimLevel;
 /// <summary>
 /// A feature which allows communication with devices that support the minimum dimming level.
 /// </summary>
-class LightLevelController : MinDimLevelScript {
+class StandardMinDimLevelScript : MinDimLevelScript {
 
 	/// <summary>
 	/// Constructor for minimum dimming level.
 	/// </summary>
 	/// <param name="commManager">Communication manager for the interface.</param>
-	public LightLevelController(ICommunicationManager commManager) : base(commManager) {
+	public StandardMinDimLevelScript(ICommunicationManager commManager) : base(commManager) {
 	}
 
 	/// <summary>
@@ -33,7 +33,7 @@ class LightLevelController : MinDimLevelScript {
 	/// </summary>
 	/// <param name="node">Node containing the network address of the device.</param>
 	protected override void ProcessEnabledNode(NetworkNode node) {
-		ReadMemoryBank((ushort)StaticDataTables.GetInt(6), (byte)StaticDataTables.GetInt(7), (byte)StaticDataTables.GetInt(0), OnMessageReceived, node);
+		ReadMemoryBank((ushort)StaticDataTables.GetInt(6), (byte)StaticDataTables.GetInt(7), (byte)StaticDataTables.GetInt(0), OnEnabledReceived, node);
 	}
 
 	/// <summary>
@@ -41,7 +41,7 @@ class LightLevelController : MinDimLevelScript {
 	/// </summary>
 	/// <param name="node">Node containing the network address of the device.</param>
 	protected override void ProcessValueNode(NetworkNode node) {
-		ReadMemoryBank((ushort)StaticDataTables.GetInt(5), (byte)StaticDataTables.GetInt(3), (byte)StaticDataTables.GetInt(0), OnMessageStatusChanged, node);
+		ReadMemoryBank((ushort)StaticDataTables.GetInt(5), (byte)StaticDataTables.GetInt(3), (byte)StaticDataTables.GetInt(0), OnValueReceived, node);
 	}
 
 	/// <summary>
@@ -79,7 +79,7 @@ class LightLevelController : MinDimLevelScript {
 	/// Receive the minimum dimming function state.
 	/// </summary>
 	/// <param name="message">Communication message received.</param>
-	protected override void OnMessageReceived(CommunicationMessage message) {
+	protected override void OnEnabledReceived(CommunicationMessage message) {
 		bool enabled = ((message.Data[StaticDataTables.GetInt(1)] & StaticDataTables.GetInt(3)) >> StaticDataTables.GetInt(2) == StaticDataTables.GetInt(0));
 		AddEnabledRow(enabled);
 	}
@@ -88,7 +88,7 @@ class LightLevelController : MinDimLevelScript {
 	/// Receive the minimum dimming level.
 	/// </summary>
 	/// <param name="message">Communication message received.</param>
-	protected override void OnMessageStatusChanged(CommunicationMessage message) {
+	protected override void OnValueReceived(CommunicationMessage message) {
 		AddValueRow(message.Data[StaticDataTables.GetInt(1)] / StaticDataTables.GetInt(2));
 	}
 
@@ -97,7 +97,7 @@ class LightLevelController : MinDimLevelScript {
 	/// </summary>
 	/// <param name="message">Communication message received.</param>
 	/// <param name="node">Node containing the network address of the device.</param>
-	protected override void OnNodeMessageReceived(CommunicationMessage message, NetworkNode node) {
+	protected override void OnPhysicalMinDimLevelReceived(CommunicationMessage message, NetworkNode node) {
 		int level = message.Data[StaticDataTables.GetInt(1)];
 
 		// Convert from arc power to light level for the system.
@@ -111,20 +111,20 @@ class LightLevelController : MinDimLevelScript {
 	/// </summary>
 	/// <param name="node">Node containing the network address of the device.</param>
 	protected override void ProcessPhysicalNode(NetworkNode node) {
-		ReadMemoryBank((ushort)StaticDataTables.GetInt(11), (byte)StaticDataTables.GetInt(12), (byte)StaticDataTables.GetInt(0), (m) => OnNodeMessageReceived(m, node), node);
+		ReadMemoryBank((ushort)StaticDataTables.GetInt(11), (byte)StaticDataTables.GetInt(12), (byte)StaticDataTables.GetInt(0), (m) => OnPhysicalMinDimLevelReceived(m, node), node);
 	}
 }
 
 /// <summary>
 /// A feature which allows communication with devices that keep the minimum dimming level in a locked memory bank.
 /// </summary>
-class LockedMemoryBankController : LightLevelController {
+class LockedBankMinDimLevelScript : StandardMinDimLevelScript {
 
 	/// <summary>
 	/// Constructor for locked memory bank minimum dimming level.
 	/// </summary>
 	/// <param name="commManager">Communication manager for the interface.</param>
-	public LockedMemoryBankController(ICommunicationManager commManager) : base(commManager) {
+	public LockedBankMinDimLevelScript(ICommunicationManager commManager) : base(commManager) {
 	}
 
 	/// <summary>
@@ -132,7 +132,7 @@ class LockedMemoryBankController : LightLevelController {
 	/// </summary>
 	/// <param name="node">Node containing the network address of the device.</param>
 	protected override void ProcessEnabledNode(NetworkNode node) {
-		ReadMemoryBank((ushort)StaticDataTables.GetInt(5), (byte)StaticDataTables.GetInt(13), (byte)StaticDataTables.GetInt(0), OnMessageReceived, node);
+		ReadMemoryBank((ushort)StaticDataTables.GetInt(5), (byte)StaticDataTables.GetInt(13), (byte)StaticDataTables.GetInt(0), OnEnabledReceived, node);
 	}
 
 	/// <summary>
@@ -156,7 +156,7 @@ class LockedMemoryBankController : LightLevelController {
 	/// Receive the minimum dimming function state.
 	/// </summary>
 	/// <param name="message">Communication message received.</param>
-	protected override void OnMessageReceived(CommunicationMessage message) {
+	protected override void OnEnabledReceived(CommunicationMessage message) {
 		AddEnabledRow(message.Data[StaticDataTables.GetInt(1)] == StaticDataTables.GetInt(0));
 	}
 
@@ -182,7 +182,7 @@ class LockedMemoryBankController : LightLevelController {
 	/// </summary>
 	/// <param name="node">Node containing the network address of the device.</param>
 	protected override void ProcessPhysicalNode(NetworkNode node) {
-		ReadMemoryBank((ushort)StaticDataTables.GetInt(14), (byte)StaticDataTables.GetInt(3), (byte)StaticDataTables.GetInt(0), (m) => OnNodeMessageReceived(m, node), node);
+		ReadMemoryBank((ushort)StaticDataTables.GetInt(14), (byte)StaticDataTables.GetInt(3), (byte)StaticDataTables.GetInt(0), (m) => OnPhysicalMinDimLevelReceived(m, node), node);
 	}
 
 	/// <summary>
@@ -190,7 +190,7 @@ class LockedMemoryBankController : LightLevelController {
 	/// </summary>
 	/// <param name="message">Communication message received.</param>
 	/// <param name="node">Node containing the network address of the device.</param>
-	protected override void OnNodeMessageReceived(CommunicationMessage message, NetworkNode node) {
+	protected override void OnPhysicalMinDimLevelReceived(CommunicationMessage message, NetworkNode node) {
 		int level = message.Data[StaticDataTables.GetInt(1)];
 
 		// Convert from arc power to light level for the system.

@@ -33,7 +33,7 @@ namespace FeatureMinDimLevel
         /// Clears the 'Enabled' feature data, then queues the read of 'Enabled'
         /// </summary>
         /// <param name="node">Device to execute the comms to</param>
-        internal void ResetEnabledNodes(NetworkNode node)
+        internal void ReadEnabledNode(NetworkNode node)
         {
             FeatureData[MinDimLevel.Enabled].Clear();
             QueueAction(() => ProcessEnabledNode(node), MinDimLevel.Enabled, ReadWriteStatus.Read, node);
@@ -54,7 +54,7 @@ namespace FeatureMinDimLevel
         /// Clears the 'Value' feature data, then queues the read of 'Value'
         /// </summary>
         /// <param name="node">Device to execute the comms to</param>
-        internal void ResetValueNodes(NetworkNode node)
+        internal void ReadValueNode(NetworkNode node)
         {
             FeatureData[MinDimLevel.Value].Clear();
             QueueAction(() => ProcessValueNode(node), MinDimLevel.Value, ReadWriteStatus.Read, node);
@@ -64,7 +64,7 @@ namespace FeatureMinDimLevel
         /// Clears the 'PhysicalMinDimLevel' feature data, then queues the read of 'PhysicalMinDimLevel'
         /// </summary>
         /// <param name="node">Device to execute the comms to</param>
-        internal void ResetPhysicalNodes(NetworkNode node)
+        internal void ReadPhysicalNode(NetworkNode node)
         {
             FeatureData[MinDimLevel.PhysicalMinDimLevel].Clear();
             QueueAction(() => ProcessPhysicalNode(node), MinDimLevel.PhysicalMinDimLevel, ReadWriteStatus.Read, node);
@@ -90,9 +90,9 @@ namespace FeatureMinDimLevel
             FeatureData[MinDimLevel.Value].Rows.Add(minDimLevelValue);
         }
 
-        protected void AddPhysicalRow(int minDimLevelValue)
+        protected void AddPhysicalRow(int physicalMinDimLevel)
         {
-            FeatureData[MinDimLevel.PhysicalMinDimLevel].Rows.Add(minDimLevelValue);
+            FeatureData[MinDimLevel.PhysicalMinDimLevel].Rows.Add(physicalMinDimLevel);
         }
 
         protected void AddEnabledRow(bool enabled)
@@ -132,10 +132,10 @@ namespace FeatureMinDimLevel
         /// <param name="node">The network node this action was executed on</param>
         protected abstract void WriteMinDimLevelNode(int value, NetworkNode node);
 
-        protected abstract void OnMessageReceived(CommunicationMessage message);
+        protected abstract void OnEnabledReceived(CommunicationMessage message);
 
-        protected abstract void OnMessageStatusChanged(CommunicationMessage message);
+        protected abstract void OnValueReceived(CommunicationMessage message);
 
-        protected abstract void OnNodeMessageReceived(CommunicationMessage message, NetworkNode node);
+        protected abstract void OnPhysicalMinDimLevelReceived(CommunicationMessage message, NetworkNode node);
     }
 }
