@@ -50,14 +50,11 @@ class StandardMinDimLevelScript : MinDimLevelScript {
 	/// <param name="enabled">Enable the minimum dimming functionality.</param>
 	/// <param name="node">Node containing the network address of the device.</param>
 	protected override void WriteEnabledNode(bool enabled, NetworkNode node) {
-		byte[] data = null;
-
-		// Set the minimum power level for the system.
-		byte level = (byte)(enabled ? StaticDataTables.GetInt(0) : StaticDataTables.GetInt(1));
+		byte enabledState = (byte)(enabled ? StaticDataTables.GetInt(0) : StaticDataTables.GetInt(1));
 
 		// Set the minimum dimming function.
-		data = new byte[StaticDataTables.GetInt(2)];
-		data[StaticDataTables.GetInt(1)] = level;
+		byte[] data = new byte[StaticDataTables.GetInt(2)];
+		data[StaticDataTables.GetInt(1)] = enabledState;
 		data[StaticDataTables.GetInt(0)] = (byte)StaticDataTables.GetInt(8);
 		WriteCommandEntry((ushort)StaticDataTables.GetInt(9), (byte)StaticDataTables.GetInt(0), data, node, StaticDataTables.GetInt(0) != 0);
 	}

@@ -19,9 +19,9 @@ namespace FeatureMinDimLevel
             InitializeParameterDictionary();
             _enabled = false;
 
-            ((Parameter<int>)Parameters[ParameterKeys.MinDimLevelParameterKey]).Min = 0;
-            ((Parameter<int>)Parameters[ParameterKeys.MinDimLevelParameterKey]).Max = 100;
-            ((Parameter<int>)Parameters[ParameterKeys.MinDimLevelParameterKey]).Value = 0;
+            MinDimLevelValue.Min = 0;
+            MinDimLevelValue.Max = MAX_MINDIMLEVEL_VALUE;
+            MinDimLevelValue.Value = 0;
         }
 
         private MinDimLevelViewModelData(MinDimLevelViewModelData model) : base(model.FeatureId,

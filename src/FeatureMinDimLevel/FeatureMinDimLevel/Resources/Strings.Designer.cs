@@ -23,7 +23,7 @@ namespace FeatureMinDimLevel {
         ///   Returns the cached ResourceManager instance used by this class.
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Resources.ResourceManager ResourceStore {
+        internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
                     global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("FeatureMinDimLevel.Resources.Strings", typeof(Strings).Assembly);
@@ -52,7 +52,7 @@ namespace FeatureMinDimLevel {
         /// </summary>
         internal static string MinDimLevelReadableName {
             get {
-                return ResourceStore.GetString("minDimLevelValue", resourceCulture);
+                return ResourceManager.GetString("minDimLevelValue", resourceCulture);
             }
         }
     }
